@@ -80,6 +80,7 @@ namespace PelvoLin
                 {
                     if (adsGlobals.mInterstitialAd.IsLoaded)
                     {
+                        isFinishActivity = false;
                         adsGlobals.mInterstitialAd.Show();
                     }
                     webView1.GoBack();

@@ -12,6 +12,7 @@ namespace PelvoLin
         public static int mainIconID = 0;
         public static int actionBarIcon = 0;
         public static int notificationIcon = 0;
+        public static int mainButtonID = Resource.Drawable.mainbtncolor;
 
         public static String mainEpaperCode = "";
         public static String actionBarTitle = "";

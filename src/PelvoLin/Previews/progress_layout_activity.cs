@@ -98,7 +98,7 @@ namespace PelvoLin
                         downloaded += 1;
                         break;
                     }
-                    catch { }
+                    catch { file.Delete(); }
                 }
                 else
                 {
