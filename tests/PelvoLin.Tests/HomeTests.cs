@@ -25,11 +25,9 @@ namespace PelvoLin.Tests
             Assert.Equal("Ad, Dainik Tripura, Agartala Daily, West Bengal Newspapers app, Ad",
                 Device.List(Device.Start("com.dorsalio.tripura.all.epapers") + Device.Do("tap buttonLater")));
 
-            // Below API 23 HomeActivity loads no flavour: the default one shows every region and no main paper.
             string screen = Device.Start(sdk: 22) + Device.Do("tap buttonLater");
             Assert.Contains("== HomeActivity \"ALL West Bengal Newspaper's\"\n  LinearLayout\n    LinearLayout #listllall", screen);
-            Assert.Equal("Ad, Dainik Tripura, Samachar, Sangbad Pratidin, Ad, Kolkata Times Online, Bartaman, Tripura Newspapers app, Ad, Agartala Daily, Ad",
-                Device.List(screen));
+            Assert.Equal(WestBengalList, Device.List(screen));
         }
 
         [Fact]

@@ -34,6 +34,7 @@ namespace PelvoLin
             else
             {
                 SetContentView(Resource.Layout.activity_app_mainm);
+                AppFlavorClass.loadAppFlavor(this);
             }
             ll = FindViewById<LinearLayout>(Resource.Id.listllall);
 
