@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text.Json;
 using Stubs;
 
@@ -24,7 +23,7 @@ namespace Android.Content
         public Context ApplicationContext => Android.App.Application.Context;
         public string PackageName => Phone.Package;
 
-        public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => new SharedPreferences(name);
+        public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Open(name);
 
         public object GetSystemService(string name)
         {
@@ -128,13 +127,22 @@ namespace Android.Content
 
     class SharedPreferences : ISharedPreferences, ISharedPreferencesEditor
     {
+        static readonly Dictionary<string, SharedPreferences> opened = new Dictionary<string, SharedPreferences>();
         readonly string path;
         readonly Dictionary<string, string> values;
 
-        public SharedPreferences(string name)
+        SharedPreferences(string path)
         {
-            path = Path.Combine(Phone.DataFolder, "shared_prefs", name + ".json");
+            this.path = path;
             values = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
+        }
+
+        // One instance a file, as on the phone, so no holder writes back values another has changed.
+        public static SharedPreferences Open(string name)
+        {
+            string path = Path.Combine(Phone.DataFolder, "shared_prefs", name + ".json");
+            if (!opened.TryGetValue(path, out SharedPreferences prefs)) opened[path] = prefs = new SharedPreferences(path);
+            return prefs;
         }
 
         public string GetString(string key, string defValue) => values.TryGetValue(key, out string value) ? value : defValue;

@@ -96,7 +96,8 @@ namespace Stubs
                     case "select":
                         if (!Need(top)) break;
                         string[] idAndPosition = arg.Split(' ');
-                        if (top.Content.Find(Id(idAndPosition[0])) is Spinner spinner) spinner.SetSelection(int.Parse(idAndPosition[1]));
+                        if (idAndPosition.Length < 2 || !int.TryParse(idAndPosition[1], out int position)) Event("usage: select <id> <position>");
+                        else if (top.Content.Find(Id(idAndPosition[0])) is Spinner spinner) spinner.SetSelection(position);
                         else Event("no spinner " + idAndPosition[0]);
                         break;
                     case "menu":
@@ -136,8 +137,7 @@ namespace Stubs
                         StartActivity(shortcut.Intent, null, 0);
                         break;
                     case "notification":
-                        int n = int.Parse(arg);
-                        if (n < 1 || n > notifications.Count) { Event("no notification " + arg); break; }
+                        if (!int.TryParse(arg, out int n) || n < 1 || n > notifications.Count) { Event("no notification " + arg); break; }
                         Notification notification = notifications[n - 1];
                         if (notification.AutoCancel) notifications.RemoveAt(n - 1);
                         InFront = true;
