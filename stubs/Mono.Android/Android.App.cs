@@ -103,10 +103,9 @@ namespace Android.App
     public class PendingIntent
     {
         internal Intent Intent;
-        internal bool IsBroadcast;
 
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, int flags) => new PendingIntent { Intent = intent };
-        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, int flags) => new PendingIntent { Intent = intent, IsBroadcast = true };
+        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, int flags) => new PendingIntent { Intent = intent };
     }
 
     public class AlarmManager

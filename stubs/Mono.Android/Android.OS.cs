@@ -7,7 +7,7 @@ using Stubs;
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { Kitkat = 19, Lollipop = 21, LollipopMr1 = 22, M = 23, N = 24, O = 26, P = 28 }
+    public enum BuildVersionCodes { Kitkat = 19, Lollipop = 21, M = 23, O = 26 }
 
     public class Bundle { }
 

@@ -10,10 +10,10 @@ using Stubs;
 
 namespace Android.Views
 {
-    public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+    public enum ViewStates { Visible = 0, Gone = 8 }
     public enum GravityFlags { Center = 17 }
     public enum WindowFeatures { NoTitle = 1 }
-    public enum MotionEventActions { Down = 0, Up = 1 }
+    public enum MotionEventActions { Up = 1 }
 
     public class MotionEvent
     {
@@ -97,7 +97,7 @@ namespace Android.Views
 
 namespace Android.Widget
 {
-    public enum ToastLength { Short = 0, Long = 1 }
+    public enum ToastLength { Short = 0 }
 
     public class Toast
     {
