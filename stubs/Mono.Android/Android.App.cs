@@ -117,7 +117,7 @@ namespace Android.App
         }
 
         public void SetExactAndAllowWhileIdle(AlarmType type, long triggerAtMillis, PendingIntent operation) => Phone.SetAlarm(operation, "SetExactAndAllowWhileIdle " + type, triggerAtMillis);
-        public void SetAlarmClock(AlarmClockInfo info, PendingIntent operation) => Phone.SetAlarm(operation, "SetAlarmClock", info.TriggerTime);
+        public void SetAlarmClock(AlarmClockInfo info, PendingIntent operation) => Phone.SetAlarm(operation, "SetAlarmClock", info.TriggerTime - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + SystemClock.ElapsedRealtime());
         public void SetExact(AlarmType type, long triggerAtMillis, PendingIntent operation) => Phone.SetAlarm(operation, "SetExact " + type, triggerAtMillis);
     }
 
@@ -142,7 +142,12 @@ namespace Android.App
         public class Builder
         {
             readonly Notification notification = new Notification();
-            public Builder(Context context, string channelId) { notification.Channel = channelId; }
+            public Builder(Context context) { }
+            public Builder(Context context, string channelId)
+            {
+                if (Phone.Sdk < 26) throw new MissingMethodException("Notification.Builder(Context, String) needs API 26");
+                notification.Channel = channelId;
+            }
             public Builder SetContentTitle(string title) { notification.Title = title; return this; }
             public Builder SetContentText(string text) { notification.Text = text; return this; }
             public Builder SetSmallIcon(int icon) { notification.Icon = Phone.Drawable(icon); return this; }

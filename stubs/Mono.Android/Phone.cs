@@ -271,7 +271,7 @@ namespace Stubs
         internal static void SetAlarm(PendingIntent operation, string how, long triggerAt)
         {
             alarms[operation.Intent.ToString()] = operation;
-            Event("alarm set: " + how + " at " + triggerAt + " ms since boot (now " + Android.OS.SystemClock.ElapsedRealtime() + ") -> " + operation.Intent.Component?.Name);
+            Event("alarm set: " + how + " due in " + Math.Round((triggerAt - Android.OS.SystemClock.ElapsedRealtime()) / 60000.0) + " min -> " + operation.Intent.Component?.Name);
         }
 
         internal static void Notify(Notification notification)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -47,6 +48,25 @@ namespace PelvoLin.Tests
             Device.ServerFile("version", "3");
             Device.ServerFile("config.json", null);
             Assert.Contains("Bartaman Weekly", Device.List(Device.Start(sameData: true)));
+        }
+
+        [Fact]
+        public void RateUsDateIsReadAfterTheLanguageChanges()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Device.Start();
+                CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+                string screen = Device.Start(sameData: true);
+                Assert.StartsWith("== HomeActivity", screen);
+                Assert.DoesNotContain("app crashed", screen);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -32,13 +32,17 @@ namespace PelvoLin.Tests
         }
 
         [Fact]
-        public void OldPhonesPinThroughTheBroadcastAndSetAnAlarmClock()
+        public void OldPhonesPinThroughTheBroadcastSetAnAlarmClockAndNotify()
         {
-            Assert.Contains("alarm set: SetAlarmClock", Device.Start(sdk: 22));
+            Assert.Contains("alarm set: SetAlarmClock due in 10 min", Device.Start(sdk: 22));
             string screen = Device.Do("tap buttonLater", "menu Create Shortcut", "tap Bartaman");
             Assert.Contains("shortcut \"Bartaman {Bengali}\" installed through the INSTALL_SHORTCUT broadcast: android.intent.action.MAIN component=HomeActivity flags=ClearTop, NewTask normeria12345_code=0005\n", screen);
             Device.Do("home");
             Assert.StartsWith("== PaperActivity", Device.Do("shortcut Bartaman"));
+
+            Device.Do("home", "alarm");
+            Device.ServerFile("notifications.json", Rows(4));
+            Assert.Contains("notification 1: \"Paper 4\"", Device.Do("alarm"));
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using Xunit;
 
 namespace PelvoLin.Tests
@@ -105,7 +107,7 @@ namespace PelvoLin.Tests
         }
 
         [Fact]
-        public void DownloadSavesTheFirstLinkThatDownloads()
+        public void DownloadSavesTheFirstLinkThatDownloadsOrSaysItFailed()
         {
             OpenSamachar();
             string screen = Device.Do("tap buttonDownload");
@@ -114,6 +116,18 @@ namespace PelvoLin.Tests
             Assert.Contains("TextView #textViewText1 \"Download complete. \\nSaved in internal storage. \\n" + saved + "\"", screen);
             Assert.Equal(new[] { saved }, Directory.GetFiles(folder));
             Assert.Equal(File.ReadAllBytes(Path.Combine(Device.ServerData, "samachar", "kol", DateTime.Today.ToString("ddd"), "ab_lq_1.jpg")), File.ReadAllBytes(saved));
+
+            screen = Device.Do("tap buttonClose", "back", "tap Bartaman", "tap buttonDownload");
+            Assert.Contains("TextView #textViewText1 \"Download failed.\"", screen);
+            Assert.Contains("Button #buttonShare \"Share\" [hidden]", screen);
+        }
+
+        [Fact]
+        public void NetworkHelpersRefuseAWrongCertificateNameAndSurviveAFailedDownload()
+        {
+            Device.Start();
+            Assert.False(new PaperActivity().MyRemoteCertificateValidationCallback(null, null, new X509Chain(), SslPolicyErrors.RemoteCertificateNameMismatch));
+            Assert.Null(PaperActivity.downloadImage("http://papers.example/missing.jpg"));
         }
 
         [Fact]

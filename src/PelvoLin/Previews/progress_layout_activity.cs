@@ -108,7 +108,8 @@ namespace PelvoLin
             }
             if (downloaded == 0)
             {
-                textView1.Text = "Download complete. \nSaved in internal storage. \n" + file.Path.Replace("/storage/emulated/0/", "").Replace("/storage/emulated/1/", "");
+                textView1.Text = "Download failed.";
+                buttonShare.Visibility = ViewStates.Gone;
                 progressBar1.Visibility = ViewStates.Gone;
                 linearLayout1.Visibility = ViewStates.Visible;
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using Android.App;
@@ -59,12 +60,13 @@ namespace PelvoLin
             {
             }
             ISharedPreferences sp = Application.Context.GetSharedPreferences(AppFlavorClass.SharedPreferancesName, FileCreationMode.Private);
-            DateTime LastTime = DateTime.Parse(sp.GetString("RATEUS_NOTIFIED", DateTime.Now.AddDays(-20).ToString()));
+            DateTime LastTime;
+            DateTime.TryParse(sp.GetString("RATEUS_NOTIFIED", DateTime.Now.AddDays(-20).ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture, DateTimeStyles.None, out LastTime);
             if (LastTime.AddDays(10) < DateTime.Now)
             {
                 StartActivity(typeof(RateUsActivity));
                 var editor = sp.Edit();
-                editor.PutString("RATEUS_NOTIFIED", DateTime.Now.ToString());
+                editor.PutString("RATEUS_NOTIFIED", DateTime.Now.ToString(CultureInfo.InvariantCulture));
                 editor.Commit();
             }
         }

@@ -239,7 +239,7 @@ namespace PelvoLin
 
         public bool MyRemoteCertificateValidationCallback(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {
-            bool isOk = true;
+            bool isOk = (sslPolicyErrors & ~System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors) == System.Net.Security.SslPolicyErrors.None;
             if (sslPolicyErrors != System.Net.Security.SslPolicyErrors.None)
             {
                 for (int i = 0; i < chain.ChainStatus.Length; i++)
@@ -280,6 +280,9 @@ namespace PelvoLin
             catch (Java.IO.IOException e)
             {
                 e.PrintStackTrace();
+            }
+            catch (WebException e)
+            {
             }
             return mIcon11;
         }

@@ -61,7 +61,7 @@ namespace PelvoLin
                 HttpClient httpClient;
                 using (httpClient = new System.Net.Http.HttpClient())
                 {
-                    Task<String> contentsTask = httpClient.GetStringAsync(globals._epaper_glob.web_view_link);
+                    Task<String> contentsTask = httpClient.GetStringAsync(url);
                     string fullString = await contentsTask;
                     webView1.LoadDataWithBaseURL(null, fullString, "text/html", "utf-8", null);
                 }

@@ -103,7 +103,7 @@ namespace PelvoLin
                             shortcutIntent.AddFlags(ActivityFlags.NewTask);
                             shortcutIntent.AddFlags(ActivityFlags.ClearTask);
                             PendingIntent pendingIntent = PendingIntent.GetActivity(context.ApplicationContext, 0, shortcutIntent, 0);
-                            Notification notification = new Notification.Builder(context, AppFlavorClass.CHANNEL_ID)
+                            Notification notification = (Build.VERSION.SdkInt >= BuildVersionCodes.O ? new Notification.Builder(context, AppFlavorClass.CHANNEL_ID) : new Notification.Builder(context))
                                    .SetContentTitle(dr["NotificationText"].ToString())
                                    .SetContentText(dr["Details"].ToString())
                                    .SetSmallIcon(Resource.Drawable.icon_tripura)
@@ -135,7 +135,7 @@ namespace PelvoLin
             }
             else if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
-                AlarmManager.AlarmClockInfo ac = new AlarmManager.AlarmClockInfo(Android.OS.SystemClock.ElapsedRealtime(), pendingIntent);
+                AlarmManager.AlarmClockInfo ac = new AlarmManager.AlarmClockInfo(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 10 * 60 * 1000L, pendingIntent);
                 alarmManager.SetAlarmClock(ac, pendingIntent);
             }
             else if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
