@@ -17,9 +17,9 @@ namespace PelvoLin
     {
         public String allowed_host = "";
         bool clearHistory = false;
-        public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest url)
+        public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
         {
-            if (url.Url.ToString() != null)
+            if (request.Url.ToString() != null)
             {
                 bool isInSide = true;
                 if (allowed_host.Trim() != "")
@@ -27,7 +27,7 @@ namespace PelvoLin
                     string[] hostname = allowed_host.Split(",");
                     foreach (var host in hostname)
                     {
-                        isInSide = (url.Url.ToString().ToLower().Contains(host.ToLower()) && host.Trim() != "");
+                        isInSide = (request.Url.ToString().ToLower().Contains(host.ToLower()) && host.Trim() != "");
                         if (isInSide)
                             break;
                     }
@@ -36,12 +36,12 @@ namespace PelvoLin
                 {
                     if (globals._epaper_glob.paper_code == "0001")
                     {
-                        loadWebPage(view, url.Url.ToString());
+                        loadWebPage(view, request.Url.ToString());
                         return true;
                     }
                     else
                     {
-                        Android.Net.Uri uri = Android.Net.Uri.Parse(url.Url.ToString());
+                        Android.Net.Uri uri = Android.Net.Uri.Parse(request.Url.ToString());
                         Intent launchIntent = new Intent(Intent.ActionView, uri);
                         view.Context.StartActivity(launchIntent);
                         return true;

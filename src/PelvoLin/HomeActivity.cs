@@ -101,12 +101,12 @@ namespace PelvoLin
                     StartActivity(intent);
                     break;
                 case "Share":
-                    Intent ItemclickIntent = new Intent(Intent.ActionSend);
-                    ItemclickIntent.SetType("text/plain");
+                    Intent shareIntent = new Intent(Intent.ActionSend);
+                    shareIntent.SetType("text/plain");
                     String shareBody = "Hey! check out this awesome newspaper app \n"+ ApplicationInfo.LoadLabel(PackageManager)+ " \nhttps://play.google.com/store/apps/details?id=" + this.ApplicationContext.PackageName;
-                    ItemclickIntent.PutExtra(Intent.ExtraSubject, ApplicationInfo.LoadLabel(PackageManager));
-                    ItemclickIntent.PutExtra(Intent.ExtraText, shareBody);
-                    StartActivity(Intent.CreateChooser(ItemclickIntent, "Share via"));
+                    shareIntent.PutExtra(Intent.ExtraSubject, ApplicationInfo.LoadLabel(PackageManager));
+                    shareIntent.PutExtra(Intent.ExtraText, shareBody);
+                    StartActivity(Intent.CreateChooser(shareIntent, "Share via"));
                     break;
                 default:
                     Toast.MakeText(this, "Action selected: " + item.TitleFormatted, ToastLength.Short).Show();

@@ -28,12 +28,12 @@ namespace PelvoLin
             return prefs.GetInt("JSON_File_Notified", 0);
         }
 
-        public static void save_notified(int _fullstring)
+        public static void save_notified(int notiid)
         {
             ISharedPreferences prefs = Application.Context.GetSharedPreferences
                 (AppFlavorClass.SharedPreferancesName, FileCreationMode.Private);
             ISharedPreferencesEditor edit = prefs.Edit();
-            edit.PutInt("JSON_File_Notified", _fullstring);
+            edit.PutInt("JSON_File_Notified", notiid);
             edit.Commit();
         }
 
@@ -86,11 +86,11 @@ namespace PelvoLin
                     {
                         try
                         {
-                            int temp = 0;
-                            int.TryParse(dr["NotiID"].ToString(), out temp);
-                            if (temp > notiid)
+                            int rowNotiID = 0;
+                            int.TryParse(dr["NotiID"].ToString(), out rowNotiID);
+                            if (rowNotiID > notiid)
                             {
-                                notiid = temp;
+                                notiid = rowNotiID;
                             }
                         }
                         catch (Exception e)
@@ -99,10 +99,10 @@ namespace PelvoLin
 
                             if (notify)
                         {
-                            Intent shortcutIntent = new Intent(context, typeof(HomeActivity));
-                            shortcutIntent.AddFlags(ActivityFlags.NewTask);
-                            shortcutIntent.AddFlags(ActivityFlags.ClearTask);
-                            PendingIntent pendingIntent = PendingIntent.GetActivity(context.ApplicationContext, 0, shortcutIntent, 0);
+                            Intent homeIntent = new Intent(context, typeof(HomeActivity));
+                            homeIntent.AddFlags(ActivityFlags.NewTask);
+                            homeIntent.AddFlags(ActivityFlags.ClearTask);
+                            PendingIntent pendingIntent = PendingIntent.GetActivity(context.ApplicationContext, 0, homeIntent, 0);
                             Notification notification = (Build.VERSION.SdkInt >= BuildVersionCodes.O ? new Notification.Builder(context, AppFlavorClass.CHANNEL_ID) : new Notification.Builder(context))
                                    .SetContentTitle(dr["NotificationText"].ToString())
                                    .SetContentText(dr["Details"].ToString())
@@ -128,10 +128,10 @@ namespace PelvoLin
             Intent alarmIntent = new Intent(context, typeof(MyAlarmReceiver));
             PendingIntent pendingIntent = PendingIntent.GetBroadcast(context, 0, new Intent(context, typeof(MyAlarmReceiver)), 0);
 
-            long Nowvalue = Android.OS.SystemClock.ElapsedRealtime() + 10 * 60 * 1000L;
+            long triggerTime = Android.OS.SystemClock.ElapsedRealtime() + 10 * 60 * 1000L;
             if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
-                alarmManager.SetExactAndAllowWhileIdle(AlarmType.ElapsedRealtimeWakeup, Nowvalue, pendingIntent);
+                alarmManager.SetExactAndAllowWhileIdle(AlarmType.ElapsedRealtimeWakeup, triggerTime, pendingIntent);
             }
             else if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
@@ -140,7 +140,7 @@ namespace PelvoLin
             }
             else if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
             {
-                alarmManager.SetExact(AlarmType.ElapsedRealtimeWakeup, Nowvalue, pendingIntent);
+                alarmManager.SetExact(AlarmType.ElapsedRealtimeWakeup, triggerTime, pendingIntent);
             }
         }
     }

@@ -170,24 +170,24 @@ namespace PelvoLin
             };
         }
 
-        public static Bitmap downloadImage1(string url)
+        public static Bitmap downloadThumbnail(string url)
         {
             WebClient client = new WebClient();
-            Bitmap mIcon11 = null;
+            Bitmap bitmap = null;
             global::Android.Graphics.BitmapFactory.Options bmOptions = new global::Android.Graphics.BitmapFactory.Options();
             bmOptions.InSampleSize = 1;
             try
             {
                 byte[] downloadData = client.DownloadData(url);
                 Stream stream = new MemoryStream(downloadData);
-                mIcon11 = global::Android.Graphics.BitmapFactory.DecodeStream(stream, null, bmOptions);
-                mIcon11 = Bitmap.CreateScaledBitmap(mIcon11, 256, 256, false);
+                bitmap = global::Android.Graphics.BitmapFactory.DecodeStream(stream, null, bmOptions);
+                bitmap = Bitmap.CreateScaledBitmap(bitmap, 256, 256, false);
                 stream.Close();
             }
             catch
             {
             }
-            return mIcon11;
+            return bitmap;
         }
 
 
@@ -267,14 +267,14 @@ namespace PelvoLin
         public static Bitmap downloadImage(string url)
         {
             WebClient client = new WebClient();
-            Bitmap mIcon11 = null;
+            Bitmap bitmap = null;
             global::Android.Graphics.BitmapFactory.Options bmOptions = new global::Android.Graphics.BitmapFactory.Options();
             bmOptions.InSampleSize = 1;
             try
             {
                 byte[] downloadData = client.DownloadData(url);
                 Stream stream = new MemoryStream(downloadData);
-                mIcon11 = global::Android.Graphics.BitmapFactory.DecodeStream(stream, null, bmOptions);
+                bitmap = global::Android.Graphics.BitmapFactory.DecodeStream(stream, null, bmOptions);
                 stream.Close();
             }
             catch (Java.IO.IOException e)
@@ -284,7 +284,7 @@ namespace PelvoLin
             catch (WebException e)
             {
             }
-            return mIcon11;
+            return bitmap;
         }
         public void onMYTouch(object sender, View.TouchEventArgs e)
         {
@@ -313,13 +313,13 @@ namespace PelvoLin
         }
         public void LoadPage()
         {
-            string data_tmp = LoadPage1(globals._epaper_glob.html);
+            string data_tmp = BuildPageHtml(globals._epaper_glob.html);
             if (data_tmp != "")
             {
                 webView1.LoadDataWithBaseURL(null, data_tmp, "text/html", "utf-8", null);
             }
         }
-        public string LoadPage1(string html)
+        public string BuildPageHtml(string html)
         {
             imagelinks = new List<string>();
 

@@ -9,8 +9,8 @@ namespace PelvoLin
     [Activity(Label = "Settings", Theme = "@android:style/Theme.DeviceDefault.Dialog")]
     public class SettingsActivity : Activity
     {
-        private Button button1;
-        private Button button2;
+        private Button buttonClose;
+        private Button buttonSave;
         private Switch switch1;
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -20,16 +20,16 @@ namespace PelvoLin
             SetContentView(Resource.Layout.settings);
 
             AppFlavorClass.loadAppFlavor(this);
-            button1 = FindViewById<Button>(Resource.Id.buttonOK);
-            button2 = FindViewById<Button>(Resource.Id.buttonShare);
+            buttonClose = FindViewById<Button>(Resource.Id.buttonOK);
+            buttonSave = FindViewById<Button>(Resource.Id.buttonShare);
 
             switch1 = FindViewById<Switch>(Resource.Id.switch1);
 
             switch1.Checked = AppFlavorClass.mySettings.notification;
 
 
-            button1.Click += (e, t) => this.Finish();
-            button2.Click += (e, t) =>
+            buttonClose.Click += (e, t) => this.Finish();
+            buttonSave.Click += (e, t) =>
             {
                 ISharedPreferences prefs = Application.Context.GetSharedPreferences(AppFlavorClass.SharedPreferancesName, FileCreationMode.Private);
                 ISharedPreferencesEditor editor = prefs.Edit();

@@ -167,8 +167,8 @@ namespace PelvoLin
                 Android.Content.PM.ShortcutInfo.Builder mShortcutInfo = new Android.Content.PM.ShortcutInfo.Builder(_this, "kings-" + paper_code);
                 mShortcutInfo.SetIntent(shortcutIntent);
                 mShortcutInfo.SetShortLabel(name);
-                Android.Graphics.Drawables.Icon drawable = Android.Graphics.Drawables.Icon.CreateWithResource(_this.ApplicationContext, icon_id);
-                mShortcutInfo.SetIcon(drawable);
+                Android.Graphics.Drawables.Icon icon = Android.Graphics.Drawables.Icon.CreateWithResource(_this.ApplicationContext, icon_id);
+                mShortcutInfo.SetIcon(icon);
                 mShortcutManager.RequestPinShortcut(mShortcutInfo.Build(), null);
             }
             _this.RunOnUiThread(() => Toast.MakeText(_this, "Shortcut Created. please check homescreen", ToastLength.Short).Show());

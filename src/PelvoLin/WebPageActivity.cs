@@ -22,10 +22,10 @@ namespace PelvoLin
             RequestWindowFeature(Android.Views.WindowFeatures.NoTitle);
             SetContentView(Resource.Layout.webpage);
             webView1 = FindViewById<WebView>(Resource.Id.webView1);
-            HelloWebViewClient hh = new HelloWebViewClient();
-            hh.allowed_host = globals._epaper_glob.allowed_domains;
-            hh.allowed_host = "";
-            webView1.SetWebViewClient(hh);
+            HelloWebViewClient webViewClient = new HelloWebViewClient();
+            webViewClient.allowed_host = globals._epaper_glob.allowed_domains;
+            webViewClient.allowed_host = "";
+            webView1.SetWebViewClient(webViewClient);
             webView1.Settings.BuiltInZoomControls = true;
             webView1.Settings.DisplayZoomControls = false;
             webView1.Settings.SetSupportZoom(true);
@@ -256,24 +256,24 @@ namespace PelvoLin
 
     public class AdListener : Android.Gms.Ads.AdListener
     {
-        PaperActivity that;
-        WebPageActivity that1;
+        PaperActivity paperActivity;
+        WebPageActivity webPageActivity;
         public AdListener(PaperActivity t)
         {
-            that = t;
+            paperActivity = t;
         }
         public AdListener(WebPageActivity t)
         {
-            that1 = t;
+            webPageActivity = t;
         }
 
         public override void OnAdClosed()
         {
             try
             {
-                if (that.isFinishActivity)
+                if (paperActivity.isFinishActivity)
                 {
-                    that.finishme();
+                    paperActivity.finishme();
                 }
                 else
                 {
@@ -282,9 +282,9 @@ namespace PelvoLin
             }
             catch (Exception ee)
             {
-                if (that1.isFinishActivity)
+                if (webPageActivity.isFinishActivity)
                 {
-                    that1.finishme();
+                    webPageActivity.finishme();
                 }
                 else
                 {
@@ -296,17 +296,17 @@ namespace PelvoLin
         {
             try
             {
-                if (that.isFirstLoad)
+                if (paperActivity.isFirstLoad)
                 {
-                    that.isFirstLoad = false;
+                    paperActivity.isFirstLoad = false;
                     adsGlobals.mInterstitialAd.Show();
                 }
             }
             catch (Exception ee)
             {
-                if (that1.isFirstLoad)
+                if (webPageActivity.isFirstLoad)
                 {
-                    that1.isFirstLoad = false;
+                    webPageActivity.isFirstLoad = false;
                     adsGlobals.mInterstitialAd.Show();
                 }
             }
@@ -315,15 +315,15 @@ namespace PelvoLin
 
     public class AdListener_download : Android.Gms.Ads.AdListener
     {
-        PaperActivity that;
-        WebPageActivity that1;
+        PaperActivity paperActivity;
+        WebPageActivity webPageActivity;
         public AdListener_download(PaperActivity t)
         {
-            that = t;
+            paperActivity = t;
         }
         public AdListener_download(WebPageActivity t)
         {
-            that1 = t;
+            webPageActivity = t;
         }
         public override void OnAdLoaded()
         {
@@ -334,23 +334,23 @@ namespace PelvoLin
     }
     public class AdListenerBanner : Android.Gms.Ads.AdListener
     {
-        PaperActivity that;
-        WebPageActivity that1;
-        HomeActivity that2;
-        public AdListenerBanner(PaperActivity t) { that = t; }
-        public AdListenerBanner(WebPageActivity t) { that1 = t; }
-        public AdListenerBanner(HomeActivity t) { that2 = t; }
+        PaperActivity paperActivity;
+        WebPageActivity webPageActivity;
+        HomeActivity homeActivity;
+        public AdListenerBanner(PaperActivity t) { paperActivity = t; }
+        public AdListenerBanner(WebPageActivity t) { webPageActivity = t; }
+        public AdListenerBanner(HomeActivity t) { homeActivity = t; }
         public override void OnAdLoaded()
         {
             try
             {
-                that.adviewll.Visibility = Android.Views.ViewStates.Visible;
+                paperActivity.adviewll.Visibility = Android.Views.ViewStates.Visible;
             }
             catch (Exception ee)
             {
                 try
                 {
-                    that1.adviewll.Visibility = Android.Views.ViewStates.Visible;
+                    webPageActivity.adviewll.Visibility = Android.Views.ViewStates.Visible;
                 }
                 catch (Exception er)
                 {

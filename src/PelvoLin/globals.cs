@@ -29,21 +29,21 @@ namespace PelvoLin
 
         public static String getUrl(int _pageNo, String _code, DateTime dt, String quality, string city)
         {
-            return getUrl2(_pageNo, _code, dt, quality, city, globals._epaper_glob.paper_link, globals._epaper_glob.stringreplace);
+            return getUrl(_pageNo, _code, dt, quality, city, globals._epaper_glob.paper_link, globals._epaper_glob.stringreplace);
         }
-        public static String getUrl2(int _pageNo, String _code, DateTime dt, String quality, string city, string url_string, List<String> stringreplace)
+        public static String getUrl(int _pageNo, String _code, DateTime dt, String quality, string city, string url_string, List<String> stringreplace)
         {
-            foreach (var strrrr in stringreplace)
+            foreach (var replacement in stringreplace)
             {
-                string kkk = strrrr.Split("|")[0], lll = strrrr.Split("|")[1], mmm = "", ooo = "", val = "";
-                try { mmm = strrrr.Split("|")[2]; } catch { }
-                try { ooo = strrrr.Split("|")[3]; } catch { }
-                switch (lll)
+                string placeholder = replacement.Split("|")[0], valueType = replacement.Split("|")[1], format = "", offsetText = "", val = "";
+                try { format = replacement.Split("|")[2]; } catch { }
+                try { offsetText = replacement.Split("|")[3]; } catch { }
+                switch (valueType)
                 {
                     case "DATE":
                         int ofset = 0;
-                        try { int.TryParse(ooo, out ofset); } catch { }
-                        switch (mmm)
+                        try { int.TryParse(offsetText, out ofset); } catch { }
+                        switch (format)
                         {
                             case "d":
                                 int dd = 0;
@@ -56,7 +56,7 @@ namespace PelvoLin
                                 val = mm.ToString("0");
                                 break;
                             default:
-                                val = dt.AddDays(ofset).ToString(mmm);
+                                val = dt.AddDays(ofset).ToString(format);
                                 break;
 
                         }
@@ -74,7 +74,7 @@ namespace PelvoLin
                         val = city;
                         break;
                 }
-                url_string = url_string.Replace(kkk, val);
+                url_string = url_string.Replace(placeholder, val);
             }
             return url_string;
         }

@@ -92,9 +92,9 @@ namespace PelvoLin
                 {
                     try
                     {
-                        WebClient ss = new WebClient();
+                        WebClient client = new WebClient();
 
-                        await ss.DownloadFileTaskAsync(imageurl_, file.AbsolutePath);
+                        await client.DownloadFileTaskAsync(imageurl_, file.AbsolutePath);
                         downloaded += 1;
                         break;
                     }

@@ -71,7 +71,7 @@ namespace PelvoLin.Tests
         {
             var replace = new List<string> { "{d}|DATE|d", "{m}|DATE|m|30", "{date}|DATE|yyyy-MM-dd|-5", "{code}|CODE", "{page}|PAGE_NUMBER", "{q}|QUALITY", "{city}|CITY" };
             Assert.Equal("x/5/4/2026-02-28/ab/7/hq/kol.jpg",
-                globals.getUrl2(7, "ab", new DateTime(2026, 3, 5), "hq", "kol", "x/{d}/{m}/{date}/{code}/{page}/{q}/{city}.jpg", replace));
+                globals.getUrl(7, "ab", new DateTime(2026, 3, 5), "hq", "kol", "x/{d}/{m}/{date}/{code}/{page}/{q}/{city}.jpg", replace));
         }
 
         [Fact]
