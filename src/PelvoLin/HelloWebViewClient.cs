@@ -58,11 +58,9 @@ namespace PelvoLin
         {
             try
             {
-                HttpClient httpClient;
-                using (httpClient = new System.Net.Http.HttpClient())
+                using (HttpClient httpClient = new HttpClient())
                 {
-                    Task<String> contentsTask = httpClient.GetStringAsync(url);
-                    string fullString = await contentsTask;
+                    string fullString = await httpClient.GetStringAsync(url);
                     webView1.LoadDataWithBaseURL(null, fullString, "text/html", "utf-8", null);
                 }
             }

@@ -66,12 +66,9 @@ namespace PelvoLin
                     DataTable dt = null;
                     try
                     {
-                        HttpClient httpClient;
-                        
-                        using (httpClient = new System.Net.Http.HttpClient())
+                        using (HttpClient httpClient = new HttpClient())
                         {
-                            System.Threading.Tasks.Task<String> contentsTask = httpClient.GetStringAsync(urll);
-                            string fullString = await contentsTask;
+                            string fullString = await httpClient.GetStringAsync(urll);
                             dt =JsonConvert.DeserializeObject<DataTable>(fullString);
                         }
                         
@@ -126,7 +123,7 @@ namespace PelvoLin
         {
             AlarmManager alarmManager = (AlarmManager)context.ApplicationContext.GetSystemService(Service.AlarmService);
             Intent alarmIntent = new Intent(context, typeof(MyAlarmReceiver));
-            PendingIntent pendingIntent = PendingIntent.GetBroadcast(context, 0, new Intent(context, typeof(MyAlarmReceiver)), 0);
+            PendingIntent pendingIntent = PendingIntent.GetBroadcast(context, 0, alarmIntent, 0);
 
             long triggerTime = Android.OS.SystemClock.ElapsedRealtime() + 10 * 60 * 1000L;
             if (Build.VERSION.SdkInt >= BuildVersionCodes.M)

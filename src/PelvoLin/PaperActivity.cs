@@ -153,9 +153,7 @@ namespace PelvoLin
                 globals_filedownload.imagelinks = imagelinks;
                 globals_filedownload.paper_date = DateTime.Today.AddDays(-sdate.SelectedItemPosition);
                 globals_filedownload.isShare = false;
-                int spagvalue = spage.SelectedItemPosition;
-                string page_spinner_text = spage.Adapter.GetItem(spagvalue).ToString();
-                globals_filedownload.page_spinner_text = page_spinner_text;
+                globals_filedownload.page_spinner_text = spage.Adapter.GetItem(spage.SelectedItemPosition).ToString();
                 StartActivity(typeof(progress_layout_activity));
             };
             buttonwShare.Click += delegate
@@ -163,9 +161,7 @@ namespace PelvoLin
                 globals_filedownload.imagelinks = imagelinks;
                 globals_filedownload.paper_date = DateTime.Today.AddDays(-sdate.SelectedItemPosition);
                 globals_filedownload.isShare = true;
-                int spagvalue = spage.SelectedItemPosition;
-                string page_spinner_text = spage.Adapter.GetItem(spagvalue).ToString();
-                globals_filedownload.page_spinner_text = page_spinner_text;
+                globals_filedownload.page_spinner_text = spage.Adapter.GetItem(spage.SelectedItemPosition).ToString();
                 StartActivity(typeof(progress_layout_activity));
             };
         }
@@ -525,7 +521,6 @@ namespace PelvoLin
             {
                 foreach (AppData.ePaper.Supliments epsuppliments in globals._epaper_glob.suppliments)
                 {
-                    value = 1;
                     for (value = 1; value <= epsuppliments.maximumPagecount; value++)
                     {
                         spinnerPageItems.Add(epsuppliments.suppliment_name + " " + value.ToString());

@@ -107,9 +107,9 @@ namespace PelvoLin
             {
                 button.SetTextAppearance(Resource.Style.btnLink);
             }
-            LinearLayout.LayoutParams p1 = new LinearLayout.LayoutParams(-1, -2);//width , height
-            p1.SetMargins(20, 5, 20, 5);
-            button.LayoutParameters = p1;
+            LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
+            layoutParams.SetMargins(20, 5, 20, 5);
+            button.LayoutParameters = layoutParams;
 
             button.Text = _epaper.paper_name.Replace("{", "\n{");
 
@@ -163,7 +163,7 @@ namespace PelvoLin
             }
             else
             {
-                Android.Content.PM.ShortcutManager mShortcutManager = (Android.Content.PM.ShortcutManager)_this.GetSystemService("shortcut");
+                Android.Content.PM.ShortcutManager mShortcutManager = (Android.Content.PM.ShortcutManager)_this.GetSystemService(Context.ShortcutService);
                 Android.Content.PM.ShortcutInfo.Builder mShortcutInfo = new Android.Content.PM.ShortcutInfo.Builder(_this, "kings-" + paper_code);
                 mShortcutInfo.SetIntent(shortcutIntent);
                 mShortcutInfo.SetShortLabel(name);

@@ -52,14 +52,11 @@ namespace PelvoLin
         }
         private async void loadWebPage()
         {
-            HttpClient httpClient;
             try
             {
-                httpClient = new HttpClient();
-                using (httpClient)
+                using (HttpClient httpClient = new HttpClient())
                 {
-                    var contentsTask = httpClient.GetStringAsync(globals._epaper_glob.web_view_link);
-                    string fullString = await contentsTask;
+                    string fullString = await httpClient.GetStringAsync(globals._epaper_glob.web_view_link);
                     if (globals._epaper_glob.paper_code == "0001")
                     {
 
@@ -133,7 +130,7 @@ namespace PelvoLin
             {
                 mAdView1 = new AdView(mee);
                 mee.adviewll.RemoveAllViewsInLayout();
-                LinearLayout.LayoutParams bannerParams = new LinearLayout.LayoutParams(-2, -2);
+                LinearLayout.LayoutParams bannerParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
                 mAdView1.AdUnitId = AppFlavorClass.BannerID;
                 mAdView1.AdSize = AdSize.SmartBanner;
                 mee.adviewll.AddView(mAdView1, bannerParams);
@@ -178,7 +175,7 @@ namespace PelvoLin
             {
                 mAdView1 = new AdView(mee);
                 mee.adviewll.RemoveAllViewsInLayout();
-                LinearLayout.LayoutParams bannerParams = new LinearLayout.LayoutParams(-2, -2);
+                LinearLayout.LayoutParams bannerParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
                 mAdView1.AdUnitId = AppFlavorClass.BannerID;
                 mAdView1.AdSize = AdSize.SmartBanner;
                 mee.adviewll.AddView(mAdView1, bannerParams);

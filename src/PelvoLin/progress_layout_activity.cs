@@ -34,7 +34,6 @@ namespace PelvoLin
             SetContentView(Resource.Layout.progress_layout);
             SetFinishOnTouchOutside(false);
             buttonShare = FindViewById<Button>(Resource.Id.buttonShare);
-            buttonShare = FindViewById<Button>(Resource.Id.buttonShare);
             buttonClose = FindViewById<Button>(Resource.Id.buttonClose);
             linearLayout1 = FindViewById<LinearLayout>(Resource.Id.linearLayout1);
             progressBar1 = FindViewById<ProgressBar>(Resource.Id.progressBar1);

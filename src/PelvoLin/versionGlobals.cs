@@ -17,8 +17,7 @@ namespace PelvoLin
         {
             try
             {
-                HttpClient httpClient;
-                using (httpClient = new System.Net.Http.HttpClient())
+                using (HttpClient httpClient = new HttpClient())
                 {
                     String version = await httpClient.GetStringAsync(AppFlavorClass.UrlVersionNumber);
                     ISharedPreferences prefs = Application.Context.GetSharedPreferences(AppFlavorClass.SharedPreferancesName, FileCreationMode.Private);

@@ -19,6 +19,7 @@ namespace Android.Content
     {
         public const string AlarmService = "alarm";
         public const string NotificationService = "notification";
+        public const string ShortcutService = "shortcut";
 
         public Context ApplicationContext => Android.App.Application.Context;
         public string PackageName => Phone.Package;
@@ -31,7 +32,7 @@ namespace Android.Content
             {
                 case AlarmService: return new Android.App.AlarmManager();
                 case NotificationService: return new Android.App.NotificationManager();
-                case "shortcut": return new Android.Content.PM.ShortcutManager();
+                case ShortcutService: return new Android.Content.PM.ShortcutManager();
                 default: return null;
             }
         }
